@@ -14,7 +14,7 @@ namespace Project13_Client
     {
         public static string SettingsFileName { get; set; }
 
-        public static string NickName { get; set; }
+        public static string NickName { get; set; } = "";
 
         /// <summary>
         /// Line order is resolution index, volume, full-screen flag, nickname. It must match

@@ -540,7 +540,7 @@ namespace Project13_Client.GuiManager
                 new Rectangle(backgroundX - Math.Abs(backgroundMinX), backgroundY - Math.Abs(backgroundMinY),
                 screenWidth + 2 * Math.Abs(backgroundMinX), screenHeight + 2 * Math.Abs(backgroundMinY)), Color.White);
 
-            batch.DrawString(FontsContainer.Arial_10_Regular, _logic.Game.PlayerList[0].Plane.ToString(), new Vector2(5, 15), Color.White);
+            batch.DrawString(FontsContainer.Arial_10_Regular, _logic.Game.PlayerList.Find(player => player.Id == _logic.IDInGame).Plane.ToString(), new Vector2(5, 15), Color.White);
 
             for (int i = 0; i < _logic.Game.MapOfTheGame.LengthOfTheMap; i++)
             {
@@ -912,7 +912,14 @@ namespace Project13_Client.GuiManager
             {
                 // A move takes priority over cannon fire and selection sounds; the cursor count is
                 // reset so the next click does not repeat the transfer.
-                _logic.TransferUnits(pastTempClickTile, _cursor.Number);
+                try
+                {
+                    _logic.TransferUnits(pastTempClickTile, _cursor.Number);
+                }
+                catch
+                {
+                    FireErrorMessage("TransferUnits error!");
+                }
                 _cursor.Number = 0;
                 _soundManager.PlaySound(SoundType.UNITS_MOVE);
             }
@@ -920,7 +927,14 @@ namespace Project13_Client.GuiManager
             {
                 // The cannon on the previously selected tile fires; isCannon is cleared so only
                 // one tile click follows each press of the shot button.
-                _logic.ShotCannonButtonClick(pastTempClickTile);
+                try
+                {
+                    _logic.ShotCannonButtonClick(pastTempClickTile);
+                }
+                catch
+                {
+                    FireErrorMessage("ShotCannon error!");
+                }
                 this.isCannon = false;
                 _soundManager.PlaySound(SoundType.CANNON_SHOT);
             }
