@@ -134,14 +134,15 @@ namespace Project13_Client.Tests
             _player.Click("_buildDrillBtn");
             _player.Click("_buildBarrackBtn");
             _player.Click("_buyUnitsBtn");
+            _player.Click("_buyUnitsBtn");
             _player.Click("_buildCannonBtn");
             _player.Click("_pushCanonBtn");
             Protocol.Tile home = _logic.Game.MapOfTheGame.GetTile(1, 1);
             Assert.NotNull(home.Drill);
             Assert.NotNull(home.Barrak);
-            Assert.Single(home.ListOfUnits);
+            Assert.Equal(2, home.ListOfUnits.Count);
             Assert.Equal(1, home.Cannon.CountOfCores);
-            Assert.Equal(100 - 10 - 20 - 5 - 10 - 20, _logic.Game.PlayerList[0].Money);
+            Assert.Equal(100 - 10 - 20 - 2 * 5 - 10 - 20, _logic.Game.PlayerList[0].Money);
             Assert.False(_player.ErrorShown);
 
             ClickTile(1, 1, true);
@@ -149,6 +150,12 @@ namespace Project13_Client.Tests
             ClickTile(1, 2);
             Assert.Single(_logic.Game.MapOfTheGame.GetTile(1, 2).ListOfMovedUnits);
             Assert.Equal(1, _logic.Game.MapOfTheGame.GetTile(1, 2).UserID);
+
+            ClickTile(1, 1);
+            ClickTile(1, 1, true);
+            ClickTile(6, 6);
+            Assert.True(_player.ErrorShown);
+            _player.ClickAt(500, 20);
 
             ClickTile(1, 1);
             _player.Click("_shotCannonBtn");

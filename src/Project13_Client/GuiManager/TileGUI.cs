@@ -31,7 +31,6 @@ namespace Project13_Client.GuiManager
 
         Vector2 _position;
         int _size;
-        string _text;
         Rectangle _hitArea;
 
         #region Events
@@ -53,13 +52,14 @@ namespace Project13_Client.GuiManager
 
         /// <summary>
         /// The texture starts as the neutral level 1 texture, which is what a level 0 tile shows.
+        /// The tile and its text, the level, are read again from the server's last state when
+        /// drawn, so they are not kept.
         /// </summary>
         public TileGUI(Tile tile, Vector2 position, int size, int row, int col, string text)
         {
             _position = position;
             _size = size;
             _plase = new Point(row, col);
-            _text = text;
             _texture = TextureContainer.PlayersColorList[0].LevelsTextureList[0];
             _hitArea = Rectangle.Empty;
         }
@@ -110,7 +110,7 @@ namespace Project13_Client.GuiManager
         }
 
         /// <summary>
-        /// Draws at the tile's position moved by the camera offsets: the tile, its text, then the
+        /// Draws at the tile's position moved by the camera offsets: the tile, its level, then the
         /// drill, barrack, cannon and units in the owner's colour.
         /// </summary>
         public void Draw(SpriteBatch batch, int topOffset, int leftOffset)
@@ -126,7 +126,7 @@ namespace Project13_Client.GuiManager
                 texture = TextureContainer.PlayersColorList[0].LevelsTextureList[0];
             }
             batch.Draw(texture, new Rectangle(left, top, _size, _size), Color.White);
-            batch.DrawString(_font, _text, new Vector2(left + _size / 2 - 4, top + 20), Color.White);
+            batch.DrawString(_font, tile.LevelOfTheTile.ToString(), new Vector2(left + _size / 2 - 4, top + 20), Color.White);
 
             PlayerColor color = TextureContainer.PlayersColorList[tile.UserID];
             int iconSize = _size / 4;
