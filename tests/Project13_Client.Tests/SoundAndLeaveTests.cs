@@ -80,8 +80,11 @@ namespace Project13_Client.Tests
                 Xdotool("windowfocus " + window + " mousemove --window " + window + " 500 300");
                 if (leave == "Exit")
                 {
-                    System.Threading.Thread.Sleep(4000);
-                    Xdotool("mousemove --window " + window + " 894 728 mousedown 1 sleep 0.2 mouseup 1");
+                    // The button shows once the logo has been up for 3 seconds.
+                    for (int i = 0; i < 15 && !game.WaitForExit(1000); i++)
+                    {
+                        Xdotool("mousemove --window " + window + " 894 728 mousedown 1 sleep 0.2 mouseup 1");
+                    }
                 }
                 else
                 {
