@@ -65,21 +65,6 @@ namespace Project13_Client.Tests
         }
 
         /// <summary>
-        /// The screen of that type among the game's screens.
-        /// </summary>
-        public T ScreenOf<T>() where T : class, IGameScreen
-        {
-            foreach (IGameScreen screen in Get<Dictionary<GameScreenType, IGameScreen>>(Gui, "_screens").Values)
-            {
-                if (screen is T)
-                {
-                    return (T)screen;
-                }
-            }
-            return null;
-        }
-
-        /// <summary>
         /// One frame as GUI.Update runs it: the devices are read (the previous states move back,
         /// and a new mouse or keyboard state replaces the current one where given), then the
         /// pop-up, the current screen and the sound are updated; GUI.Draw follows.
