@@ -97,7 +97,12 @@ namespace Project13_Client.Tests
         [Fact]
         public void GameScreenShowsTheMapAndItsCameraScrollsAndResets()
         {
+            // A game that bob leaves is finished; the next game opens without the winner picture.
+            StartGameWithBob().ExitFromGame();
+            Assert.True(StandIn.WaitFor(() => Player.Get<bool>(_player.Screen, "isFinished")));
+            _player.Click("_exitGameBtn");
             ClientLogic bob = StartGameWithBob();
+            Assert.False(Player.Get<bool>(_player.Screen, "isFinished"));
             TileGUI[,] tiles = Player.Get<TileGUI[,]>(_player.Screen, "listTile");
             // The tile that the last game selected stays highlighted.
             Assert.Contains(tiles[1, 1]._texture.Name, new[] { @"Textures\blue\Tile_Level1", @"Textures\blue\Tile_Click_Level1" });

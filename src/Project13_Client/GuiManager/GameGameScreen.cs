@@ -263,6 +263,8 @@ namespace Project13_Client.GuiManager
             // play together.
             _soundManager.StopTheme();
             _soundManager.PlayTheme(SCREEN_THEME_NAME);
+            // One screen serves every game, so a new game starts with no winner picture.
+            isFinished = false;
             // The tile grid is built on every activation, after the offsets and cursor are set.
             this.SetField();
         }
