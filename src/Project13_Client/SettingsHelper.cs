@@ -62,8 +62,7 @@ namespace Project13_Client
             }
             catch (Exception)
             {
-                // Defaults go through ScreenHelper.Graphics and soundManager directly, without the
-                // null checks used above.
+                // Defaults, like the values above, are only applied to what exists.
                 SettingsHelper.SetDefaultSettings(soundManager);
                 // Rewrites the file, so the next start reads valid values. NickName is written
                 // even if it was never set.
@@ -76,9 +75,16 @@ namespace Project13_Client
         /// </summary>
         public static void SetDefaultSettings(SoundManager soundManager)
         {
-            ScreenHelper.Graphics.IsFullScreen = false;
-            ScreenHelper.ChangeResolution(1);
-            soundManager.VolumeLevel = 1;
+            if (ScreenHelper.Graphics != null)
+            {
+                ScreenHelper.Graphics.IsFullScreen = false;
+                ScreenHelper.ChangeResolution(1);
+            }
+
+            if (soundManager != null)
+            {
+                soundManager.VolumeLevel = 1;
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 
@@ -99,6 +100,20 @@ namespace Project13_Client.Tests
             SettingsHelper.LoadSettings(file, _player.Sound);
             Assert.Equal(1, ScreenHelper.CurrentResolutionIndex);
             Assert.Equal(0.9f, _player.Sound.VolumeLevel, 3);
+            Assert.EndsWith("NICK", SettingsHelper.NickName);
+
+            // Read before the graphics device and the sound exist, a missing file falls back to
+            // the defaults without a crash.
+            GraphicsDeviceManager graphics = ScreenHelper.Graphics;
+            ScreenHelper.Graphics = null;
+            try
+            {
+                SettingsHelper.LoadSettings(Path.Combine(Directory.CreateTempSubdirectory().FullName, file), null);
+            }
+            finally
+            {
+                ScreenHelper.Graphics = graphics;
+            }
             Assert.EndsWith("NICK", SettingsHelper.NickName);
         }
 

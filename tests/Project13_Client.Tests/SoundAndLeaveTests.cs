@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
 
 using GameSoundManager;
 using Project13_Client.GuiManager;
@@ -40,7 +42,7 @@ namespace Project13_Client.Tests
         }
 
         [Fact]
-        public void LosingFocusPausesTheThemeAndRegainingItResumesIt()
+        public void LosingFocusPausesTheThemeRegainingItResumesItAndAltEnterTogglesFullScreenOncePerPress()
         {
             _player.Show(GameScreenType.MENU_MAIN);
             Cue theme = Player.Get<Cue>(_player.Sound, "_currentTheme");
@@ -59,6 +61,21 @@ namespace Project13_Client.Tests
             update.Invoke(_player.Gui, new object[] { gameTime });
             Assert.False(theme.IsPaused);
             Assert.False(_player.Gui.IsMouseVisible);
+
+            // Keyboard.GetState reads the list of held keys that the window's key events fill.
+            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            bool fullScreen = ScreenHelper.Graphics.IsFullScreen;
+            foreach (bool expected in new[] { !fullScreen, fullScreen })
+            {
+                keys.AddRange(new[] { Keys.LeftAlt, Keys.Enter });
+                for (int frame = 0; frame < 2; frame++)
+                {
+                    update.Invoke(_player.Gui, new object[] { gameTime });
+                }
+                keys.Clear();
+                update.Invoke(_player.Gui, new object[] { gameTime });
+                Assert.Equal(expected, ScreenHelper.Graphics.IsFullScreen);
+            }
         }
 
         /// <summary>

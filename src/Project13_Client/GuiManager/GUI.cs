@@ -270,12 +270,12 @@ namespace Project13_Client.GuiManager
                 if (keyboard.IsKeyDown(Keys.Escape))
                     Exit();
                 else
-                    if (keyboard.IsKeyDown(Keys.Enter))
+                    if (keyboard.IsKeyDown(Keys.Enter) && _keyboard.PrevKeyboardState.IsKeyUp(Keys.Enter))
                         if (keyboard.IsKeyDown(Keys.LeftAlt) ||
                             keyboard.IsKeyDown(Keys.RightAlt))
                             {
                                 // Alt+Enter is checked only when neither Ctrl+Q nor Escape is
-                                // down, and toggles on every frame the keys stay held.
+                                // down, and toggles once each time Enter goes down.
                                 ScreenHelper.Graphics.ToggleFullScreen();
                             }
  

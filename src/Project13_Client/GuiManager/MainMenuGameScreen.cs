@@ -46,9 +46,8 @@ namespace Project13_Client.GuiManager
         /// </summary>
         private string _address;
         /// <summary>
-        /// Index into ClientLogic.ServersIp, set by clicking a server button. It starts at 0 and is
-        /// not adjusted when the list changes, so it can point past the end once servers are
-        /// deleted.
+        /// Index into ClientLogic.ServersIp, set by clicking a server button. It starts at 0; when
+        /// the last server is deleted, it moves to the new last one.
         /// </summary>
         private int _selectedServerIndex;
 
@@ -370,6 +369,10 @@ namespace Project13_Client.GuiManager
             try
             {
                 _logic.DeleteServer(_selectedServerIndex);
+                if (_selectedServerIndex > 0 && _selectedServerIndex == _logic.ServersIp.Count)
+                {
+                    _selectedServerIndex--;
+                }
             }
             catch { FireErrorMessage("DeleteServer error!"); return; }
 
