@@ -38,58 +38,58 @@ namespace Project13_Client.GuiManager
             _buildDrillBtn = CreateButton(0, TextureContainer.DrillButtonNormal,
                 TextureContainer.DrillButtonHover,
                 TextureContainer.DrillButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _buildDrillBtn.MouseClick += new EventHandler(buildDrillBtn_MouseClick);
 
             _destroyDrillBtn = CreateButton(0, TextureContainer.DestroyDrillButtonNormal,
                 TextureContainer.DestroyDrillButtonHover,
                 TextureContainer.DestroyDrillButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _destroyDrillBtn.MouseClick += new EventHandler(destroyDrillBtn_MouseClick);
 
             _buildBarrackBtn = CreateButton(0, TextureContainer.BarrackButtonNormal,
                 TextureContainer.BarrackButtonHover, TextureContainer.BarrackButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _buildBarrackBtn.MouseClick += new EventHandler(buildBarrackBtn_MouseClick);
 
             _buyUnitsBtn = CreateButton(0, TextureContainer.UnitButtonNormal,
                 TextureContainer.UnitButtonHover, TextureContainer.UnitButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _buyUnitsBtn.MouseClick += new EventHandler(buyUnitsBtn_MouseClick);
 
             _createTransportBtn = CreateButton(0, TextureContainer.TeleportButtonNormal,
                 TextureContainer.TeleportButtonHover, TextureContainer.TeleportButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _createTransportBtn.MouseClick += new EventHandler(createTransportBtn_MouseClick);
 
             _buildCannonBtn = CreateButton(0, TextureContainer.CannonButtonNormal,
                 TextureContainer.CannonButtonHover, TextureContainer.CannonButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _buildCannonBtn.MouseClick += new EventHandler(buildCannonBtn_MouseClick);
 
             _pushCanonBtn = CreateButton(0, TextureContainer.LoadCannonButtonNormal,
                 TextureContainer.LoadCannonButtonHover, TextureContainer.LoadCannonButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _pushCanonBtn.MouseClick += new EventHandler(pushCanonBtn_MouseClick);
 
             _shotCannonBtn = CreateButton(0, TextureContainer.ShotCannonButtonNormal,
                 TextureContainer.ShotCannonButtonHover, TextureContainer.ShotCannonButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _shotCannonBtn.MouseClick += new EventHandler(shotCannonBtn_MouseClick);
 
             _addTileLayerBtn = CreateButton(0, TextureContainer.TileUpButtonNormal,
                 TextureContainer.TileUpButtonHover, TextureContainer.TileUpButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _addTileLayerBtn.MouseClick += new EventHandler(addTileLayerBtn_MouseClick);
 
             _nextStepBtn = CreateButton(0, TextureContainer.NextStepButton,
                 TextureContainer.NextStepButtonClick, TextureContainer.NextStepButtonClick,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _nextStepBtn.MouseClick += new EventHandler(nextStepBtn_MouseClick);
 
             _exitGameBtn = CreateButton(0, TextureContainer.ExitButtonNormal,
                 TextureContainer.ExitButtonHover, TextureContainer.ExitButtonPressed,
-                "", new Point(20, TURNCOST), FontsContainer.GameMenu, Color.Black);
+                "", new Point(20, 15), FontsContainer.GameMenu, Color.Black);
             _exitGameBtn.MouseClick += new EventHandler(exitGameBtn_MouseClick);
             #endregion
 
