@@ -67,9 +67,6 @@ namespace Project13_Client.GuiManager
         {
             _soundManager = soundManager;
             _font = FontsContainer.MainMenu;
-            //Ширина и высота экрана
-            int screenWidth = ScreenHelper.ScreenWidth;
-            int screenHeight = ScreenHelper.ScreenHeight;
             //Кнопка Назад
             _backBtn = new Button(0, new Point(10, 10), 150, 50, TextureContainer.MainMenuButtonNormal, TextureContainer.MainMenuButtonHover, TextureContainer.MainMenuButtonPressed,
                 "Back", new Point(20, 13), _font);
@@ -124,9 +121,9 @@ namespace Project13_Client.GuiManager
             // The dark panel leaves a 50-pixel margin on every side. For example, on 800x600 it
             // covers (50, 50) to (750, 550).
             batch.Draw(TextureContainer.BlackBackground, new Rectangle(screenWidth / 2 - (screenWidth - 100) / 2, screenHeight / 2 - (screenHeight - 100) / 2, screenWidth - 100, screenHeight - 100),Color.White);
-            // Despite its name, this is the running Y of the next line. It starts so that the
-            // whole block of height _textHeight is centered on the screen.
-            int prevX = (screenHeight - _textHeight)/2;
+            // The running Y of the next line. It starts so that the whole block of height
+            // _textHeight is centered on the screen.
+            int lineY = (screenHeight - _textHeight)/2;
             for (int i = 0; i < _about.Length; i++)
             {
                 Vector2 size;
@@ -141,11 +138,11 @@ namespace Project13_Client.GuiManager
                     size = new Vector2(0, 10);
                 }
                 // Each line is centered on its own width.
-                Vector2 position = new Vector2((screenWidth - size.X) / 2, prevX);
+                Vector2 position = new Vector2((screenWidth - size.X) / 2, lineY);
                 batch.DrawString(_font, _about[i], position, Color.White);
                 // This step must match calcTextHeight, or the block stops being vertically
                 // centered.
-                prevX = prevX + (int)size.Y + 5;
+                lineY = lineY + (int)size.Y + 5;
             }
             _backBtn.Draw(batch);
         }
