@@ -52,9 +52,6 @@ namespace Project13_Client.GuiManager
 
             _font = FontsContainer.MainMenu;
 
-            int screenWidth = ScreenHelper.ScreenWidth;
-            int screenHeight = ScreenHelper.ScreenHeight;
-
             _backBtn = new Button(0, new Point(10, 10), 150, 50,
             TextureContainer.MainMenuButtonNormal, TextureContainer.MainMenuButtonHover,
             TextureContainer.MainMenuButtonPressed, "Back", new Point(20, 13), _font);
