@@ -56,8 +56,7 @@ namespace Project13_Client.GuiManager
             if (index < 0 || index >= ScreenHelper.ResolutionList.Count)
                 return;
 
-            int value = index;
-            switch (value)
+            switch (index)
             {
                 case 0:
                     {
