@@ -269,8 +269,7 @@ namespace Project13_Client.GuiManager
         /// </summary>
         private void UpdateKeyboardInput(ref string str)
         {
-            var inputClass = _keyboard.TrueKeyboardState;
-            var keys = inputClass.GetPressedKeys();
+            var keys = _keyboard.TrueKeyboardState.GetPressedKeys();
             //Loop for all pressed keys
             foreach (Keys k in keys)
             {
