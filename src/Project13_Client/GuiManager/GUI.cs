@@ -368,7 +368,7 @@ namespace Project13_Client.GuiManager
         {
             // Requests from screens other than the active one are ignored, so a hidden screen
             // cannot take over.
-            if ((IGameScreen)sender != _currentGameScreen)
+            if (sender != _currentGameScreen)
                 return;
 
             IGameScreen gameScreen = null;
