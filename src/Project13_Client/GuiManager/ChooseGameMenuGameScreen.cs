@@ -111,17 +111,17 @@ namespace Project13_Client.GuiManager
                     _gamesBtnList.Clear();
 
                     int gameYoffset = 100;
-                    Button tmp;
+                    Button gameBtn;
                     foreach (Protocol.GamesList.Game game in _logic.GamesInfo.Games)
                     {
-                        tmp = CreateButton(_logic.GamesInfo.Games.IndexOf(game),
+                        gameBtn = CreateButton(_logic.GamesInfo.Games.IndexOf(game),
                             TextureContainer.GamesListButtonNormal, TextureContainer.GamesListButtonClick, TextureContainer.GamesListButtonClick,
                             new Vector2(300, 30), "Game: " + game.Id + " Players: " + game.GamersCount + "/" + game.SlotsCount,
                             new Point(35, 5), FontsContainer.GameMenu, Color.White);
                         // Rows stack 30 px apart from y=100, so the third game sits at y=160.
-                        tmp.Position = new Point(40, gameYoffset);
-                        tmp.MouseClick += new EventHandler(gameBtn_MouseClick);
-                        _gamesBtnList.Add(tmp);
+                        gameBtn.Position = new Point(40, gameYoffset);
+                        gameBtn.MouseClick += new EventHandler(gameBtn_MouseClick);
+                        _gamesBtnList.Add(gameBtn);
 
                         gameYoffset += 30;
                     }
