@@ -293,32 +293,32 @@ namespace Project13_Client.GuiManager
 
                 for (int j = 0; j < _logic.Game.MapOfTheGame.WidthOfTheMap; ++j)
                 {
-                    TileGUI temp = new TileGUI(_logic.Game.MapOfTheGame.GetTile(i, j),
+                    TileGUI tile = new TileGUI(_logic.Game.MapOfTheGame.GetTile(i, j),
                                           new Vector2(leftOffset + left, topOffset + top), 120, i, j,
                                           _logic.Game.MapOfTheGame.GetTile(i, j).LevelOfTheTile.ToString());
 
                     left += 120;
 
-                    temp.MouseClick += new EventHandler(tile_MouseClick);
-                    temp.MouseDown += new EventHandler(tile_MouseDown);
-                    temp.MouseOut += new EventHandler(tile_MouseOut);
-                    temp.MouseUp += new EventHandler(tile_MouseUp);
-                    temp.MouseWheel += new EventHandler(tile_MouseWheel);
-                    temp.MouseRightClick += new EventHandler(tile_MouseRightClick);
+                    tile.MouseClick += new EventHandler(tile_MouseClick);
+                    tile.MouseDown += new EventHandler(tile_MouseDown);
+                    tile.MouseOut += new EventHandler(tile_MouseOut);
+                    tile.MouseUp += new EventHandler(tile_MouseUp);
+                    tile.MouseWheel += new EventHandler(tile_MouseWheel);
+                    tile.MouseRightClick += new EventHandler(tile_MouseRightClick);
 
                     // Level 0 keeps the TileGUI default texture; levels 1 and up pick the owner's
                     // texture at index level - 1, so a level-3 tile uses entry 2.
                     if (_logic.Game.MapOfTheGame.GetTile(i, j).LevelOfTheTile > 0)
                     {
-                        temp._texture =
+                        tile._texture =
                             TextureContainer.PlayersColorList[_logic.Game.MapOfTheGame.GetTile(i, j).UserID]
                                             .LevelsTextureList[_logic.Game.MapOfTheGame.GetTile(i, j).LevelOfTheTile - 1];
                     }
 
-                    temp._font = FontsContainer.Arial_10_Regular;
+                    tile._font = FontsContainer.Arial_10_Regular;
                     // listTile is fixed at 10 by 10, so the map length and width must not exceed
                     // 10.
-                    this.listTile[i, j] = temp;
+                    this.listTile[i, j] = tile;
                 }
                 // Set at the end of the row, so row i + 1 starts at 90 * (i + 1).
                 top = 90 * (1 + i);
@@ -890,13 +890,13 @@ namespace Project13_Client.GuiManager
             // transferred.
             _cursor.IsCursorNumber = false;
 
-            TileGUI temp = (TileGUI)sender;
+            TileGUI tile = (TileGUI)sender;
             // The old selection is saved before the new one is stored, so the move and cannon
             // actions below use the previous tile as their source.
             pastTempClickTile.Row = tempClickTile.X;
             pastTempClickTile.Col = tempClickTile.Y;
-            tempClickTile.X = temp._plase.X;
-            tempClickTile.Y = temp._plase.Y;
+            tempClickTile.X = tile._plase.X;
+            tempClickTile.Y = tile._plase.Y;
 
             try
             {
@@ -940,20 +940,20 @@ namespace Project13_Client.GuiManager
                 this.isCannon = false;
                 _soundManager.PlaySound(SoundType.CANNON_SHOT);
             }
-            else if (temp.GetTile().Barrak != null)
+            else if (tile.GetTile().Barrak != null)
             {
                 _soundManager.PlaySound(SoundType.SELECT_BARRACK);
             }
-            else if (temp.GetTile().Cannon != null)
+            else if (tile.GetTile().Cannon != null)
             {
                 _soundManager.PlaySound(SoundType.SELECT_CANNON);
             }
-            else if (temp.GetTile().Drill != null)
+            else if (tile.GetTile().Drill != null)
             {
                 _soundManager.PlaySound(SoundType.SELECT_DRILL);
             }
-            else if ( (temp.GetTile().ListOfUnits != null && temp.GetTile().ListOfUnits.Count > 0)
-                   || (temp.GetTile().ListOfMovedUnits != null && temp.GetTile().ListOfMovedUnits.Count > 0))
+            else if ( (tile.GetTile().ListOfUnits != null && tile.GetTile().ListOfUnits.Count > 0)
+                   || (tile.GetTile().ListOfMovedUnits != null && tile.GetTile().ListOfMovedUnits.Count > 0))
             {
                 _soundManager.PlaySound(SoundType.SELECT_UNITS);
             }
@@ -965,13 +965,13 @@ namespace Project13_Client.GuiManager
 
         void tile_MouseRightClick(object sender, EventArgs e)
         {
-            TileGUI temp = (TileGUI)sender;
+            TileGUI tile = (TileGUI)sender;
 
             // The unit count comes from the last clicked tile, not the right-clicked one; each
             // right click on an own tile adds one unit to the cursor until it reaches that count,
             // then the next right click resets the cursor to zero.
             if (_cursor.Number < listTile[tempClickTile.X, tempClickTile.Y].GetTile().ListOfUnits.Count
-                && temp.GetTile().UserID == _logic.IDInGame)
+                && tile.GetTile().UserID == _logic.IDInGame)
             {
                 _cursor.IsCursorNumber = true;
                 _cursor.Number = _cursor.Number + 1;
