@@ -481,10 +481,8 @@ namespace Project13_Client.GuiManager
         {
             #region Позиционирование кнопок
 
-            int screenWidth = ScreenHelper.ScreenWidth;
             int screenHeight = ScreenHelper.ScreenHeight;
 
-            int buttonWidth = 70;
             int buttonHeight = 70;
 
             int leftOffset = 10;
@@ -597,10 +595,9 @@ namespace Project13_Client.GuiManager
         /// </summary>
         private void DrawPlayersInfo(SpriteBatch batch)
         {
-            var screenWidth = ScreenHelper.ScreenWidth;
             var screenHeight = ScreenHelper.ScreenHeight;
 
-            int left = 50, height = 80, count = 0;
+            int left = 50;
 
             foreach (var player in _logic.Game.PlayerList)
             {
@@ -620,7 +617,6 @@ namespace Project13_Client.GuiManager
                   new Vector2(left + 20, screenHeight - 55), Color.White);
                 }
                 left += 210;
-                ++count;
             }
         }
 
