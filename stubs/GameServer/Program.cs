@@ -1,6 +1,6 @@
 // A plain stand-in for the game's server, not the real one: it keeps a list of games on one
 // 8 x 8 map, starts them when every player is ready and applies the in-game actions with simple
-// rules, so that the client's jobs can run locally. Usage: GameServer [port]
+// rules, so that the client can be played locally. Usage: GameServer [port]
 using System;
 using System.Threading;
 using Protocol;
