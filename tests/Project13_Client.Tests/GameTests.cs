@@ -97,12 +97,17 @@ namespace Project13_Client.Tests
         [Fact]
         public void GameScreenShowsTheMapAndItsCameraScrollsAndResets()
         {
-            // A game that bob leaves is finished; the next game opens without the winner picture.
-            StartGameWithBob().ExitFromGame();
+            // A game that bob leaves is finished; the next game opens without the winner picture
+            // and with the camera back at 50, 50.
+            ClientLogic bob = StartGameWithBob();
+            _player.Frame(16, new MouseState(500, 2, 0, ButtonState.Released, ButtonState.Released,
+                ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            bob.ExitFromGame();
             Assert.True(StandIn.WaitFor(() => Player.Get<bool>(_player.Screen, "isFinished")));
             _player.Click("_exitGameBtn");
-            ClientLogic bob = StartGameWithBob();
+            bob = StartGameWithBob();
             Assert.False(Player.Get<bool>(_player.Screen, "isFinished"));
+            Assert.Equal(50, Player.Get<int>(_player.Screen, "topOffset"));
             TileGUI[,] tiles = Player.Get<TileGUI[,]>(_player.Screen, "listTile");
             // The tile that the last game selected stays highlighted.
             Assert.Contains(tiles[1, 1]._texture.Name, new[] { @"Textures\blue\Tile_Level1", @"Textures\blue\Tile_Click_Level1" });

@@ -263,8 +263,11 @@ namespace Project13_Client.GuiManager
             // play together.
             _soundManager.StopTheme();
             _soundManager.PlayTheme(SCREEN_THEME_NAME);
-            // One screen serves every game, so a new game starts with no winner picture.
+            // One screen serves every game, so a new game starts with no winner picture and with
+            // the camera at its starting offset of 50, 50.
             isFinished = false;
+            topOffset = 50;
+            leftOffset = 50;
             // The tile grid is built on every activation, after the offsets and cursor are set.
             this.SetField();
         }
